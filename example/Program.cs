@@ -1,4 +1,3 @@
-using Dradavex.Framework.Api;
 using Dradavex.Framework.Api.Kadaster;
 using System;
 using System.Configuration;
