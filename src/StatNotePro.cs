@@ -136,7 +136,7 @@ namespace Dradavex.Framework.Api
         {
             try
             {
-                WebClient client = new WebClient();
+                using WebClient client = new WebClient();
                 client.Encoding = Encoding.UTF8;
                 // The token is read from the settings on each call, so a changed config value
                 // applies to the next post.

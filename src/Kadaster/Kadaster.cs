@@ -19,7 +19,7 @@ namespace Dradavex.Framework.Api.Kadaster
             try
             {
                 // call Kadaster api based on postcode and huisnummer
-                var client = new System.Net.Http.HttpClient()
+                using var client = new System.Net.Http.HttpClient()
                 {
                     BaseAddress = new Uri(APIUrl),
                     DefaultRequestHeaders = { { "X-Api-Key", APIKey } }
