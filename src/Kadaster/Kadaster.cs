@@ -28,7 +28,7 @@ namespace Dradavex.Framework.Api.Kadaster
                 // Blocks on the async call through Result. postcode and huisnummer are
                 // concatenated without URL-encoding, so they must already be query-safe. A
                 // non-success status makes GetStringAsync throw, which lands in the catch.
-                var content = client.GetStringAsync("adressen?postcode=" + postcode + "&huisnummer=" + huisnummer).Result.ToString();
+                var content = client.GetStringAsync("adressen?postcode=" + postcode + "&huisnummer=" + huisnummer).Result;
                 // A "null" response body would make result null, and the next line would then
                 // throw inside the try, leaving the caller with null instead of a flagged result.
                 result = JsonConvert.DeserializeObject<AdresIOHalCollection>(content);
