@@ -29,8 +29,8 @@ namespace Dradavex.Framework.Api.Kadaster
                 // concatenated without URL-encoding, so they must already be query-safe. A
                 // non-success status makes GetStringAsync throw, which lands in the catch.
                 var content = client.GetStringAsync("adressen?postcode=" + postcode + "&huisnummer=" + huisnummer).Result;
-                // A "null" response body would make result null, and the next line would then
-                // throw inside the try, leaving the caller with null instead of a flagged result.
+                // A "null" response body would make result null; the next line would then throw,
+                // and the catch would throw again on the null result, out to the caller.
                 result = JsonConvert.DeserializeObject<AdresIOHalCollection>(content);
                 // isValid means only that the call and parsing succeeded. A postcode with no match
                 // still counts as valid and leaves _embedded.adressen empty or null, depending on
